@@ -59,18 +59,18 @@ namespace UserModule_SYNEVO
 						// The tag "#*PORT" is six characters, so removing six characters from the
 						// start of STEMP$ leaves only the port number. This assumes the tag begins
 						// the buffer.
-						NSTART = (ushort) ( 6 ) ; 
+						NSTART = 6 ; 
 						__context__.SourceCodeLine = 43;
 						// NLEN is everything before the first "[". For "#*PORT5[data]\r\n", Find
 						// returns 8, so NLEN is 7 and Left yields "#*PORT5".
 						NLEN = (ushort) ( (Functions.Find( "[" , FM_SWT_MOD___DOLLAR__ ) - 1) ) ; 
 						__context__.SourceCodeLine = 44;
 						// STEMP$ holds at most 12 characters, so a longer prefix is cut to 12.
-						STEMP__DOLLAR__  .UpdateValue ( Functions.Left( FM_SWT_MOD___DOLLAR__ ,  (int) ( NLEN ) )  ) ; 
+						STEMP__DOLLAR__  .UpdateValue ( Functions.Left( FM_SWT_MOD___DOLLAR__ ,  NLEN )  ) ; 
 						__context__.SourceCodeLine = 45;
 						// Remove takes the tag off STEMP$ and puts it in SJUNK$, which nothing
 						// reads again. STEMP$ is left as "5" in the example.
-						SJUNK__DOLLAR__  .UpdateValue ( Functions.Remove (  (int) ( NSTART ) , STEMP__DOLLAR__ )  ) ; 
+						SJUNK__DOLLAR__  .UpdateValue ( Functions.Remove (  NSTART , STEMP__DOLLAR__ )  ) ; 
 						__context__.SourceCodeLine = 46;
 						// Atoi reads the digits left in STEMP$, so "5" selects output 5. The
 						// outputs exist only for indices 1 to 32.
