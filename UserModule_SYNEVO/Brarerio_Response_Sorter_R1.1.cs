@@ -55,10 +55,11 @@ namespace UserModule_SYNEVO
 						{
 						__context__.SourceCodeLine = 39;
 						DEBUG___DOLLAR__  .UpdateValue ( "Return Response"  ) ; 
+						// Text before the tag goes to SJUNK$, so that the tag begins the buffer.
+						SJUNK__DOLLAR__  .UpdateValue ( Functions.Remove (  Functions.FindNoCase( "#*PORT" , FM_SWT_MOD___DOLLAR__ ) - 1 , FM_SWT_MOD___DOLLAR__ )  ) ; 
 						__context__.SourceCodeLine = 41;
 						// The tag "#*PORT" is six characters, so removing six characters from the
-						// start of STEMP$ leaves only the port number. This assumes the tag begins
-						// the buffer.
+						// start of STEMP$ leaves only the port number.
 						NSTART = 6 ; 
 						__context__.SourceCodeLine = 43;
 						// NLEN is everything before the first "[". For "#*PORT5[data]\r\n", Find
